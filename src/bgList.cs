@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class bgList : MonoBehaviour {
+
+	/// <summary>
+	/// Holds background prefabs; nothing here reads them.
+	/// </summary>
+	public GameObject[] backgroundList;
+}

@@ -1,0 +1,29 @@
+using UnityEngine;
+
+public class tk2dTextMeshPack : MonoBehaviour {
+	tk2dTextMesh tm;
+	tk2dTextMesh[] tm_cd;
+	public string text = string.Empty;
+
+	public void Awake()
+	{ 
+		tm = GetComponent<tk2dTextMesh>();
+		tm_cd = GetComponentsInChildren<tk2dTextMesh>(true);
+	}
+
+	// Use this for initialization
+	public void Start () {
+		SetText (text);
+	}
+	
+	public void SetText (string text) {
+		this.text = text;
+		if (tm != null) {
+			tm.text = text;
+
+			for (int i = 0; i < tm_cd.Length; i++) {
+				tm_cd [i].text = text;
+			}
+		}
+	}
+}
