@@ -178,7 +178,7 @@ public class PlayScene : MonoBehaviour
         string lang = GameSingleton<BelraTroManager>.instance.GetDeviceLanguage();
         if (Application.systemLanguage == SystemLanguage.English)
         {
-            s_playerData.language.i = 0;
+            s_playerData.language.i = (int)Localizing.LocalType.eng;
         }
         else if (Application.systemLanguage == SystemLanguage.Chinese)
         {
@@ -193,27 +193,27 @@ public class PlayScene : MonoBehaviour
         }
         else if (Application.systemLanguage == SystemLanguage.French)
         {
-            s_playerData.language.i = 4;
+            s_playerData.language.i = (int)Localizing.LocalType.fr;
         }
         else if (Application.systemLanguage == SystemLanguage.Italian)
         {
-            s_playerData.language.i = 5;
+            s_playerData.language.i = (int)Localizing.LocalType.eng;
         }
         else if (Application.systemLanguage == SystemLanguage.German)
         {
-            s_playerData.language.i = 6;
+            s_playerData.language.i = (int)Localizing.LocalType.ger;
         }
         else if (Application.systemLanguage == SystemLanguage.Korean)
         {
-            s_playerData.language.i = 7;
+            s_playerData.language.i = (int)Localizing.LocalType.kr;
         }
         else if (Application.systemLanguage == SystemLanguage.Japanese)
         {
-            s_playerData.language.i = 8;
+            s_playerData.language.i = (int)Localizing.LocalType.jp;
         }
         else if (Application.systemLanguage == SystemLanguage.Spanish)
         {
-            s_playerData.language.i = 9;
+            s_playerData.language.i = (int)Localizing.LocalType.sp;
         }
         else
         {

@@ -153,7 +153,7 @@ public class player : MonoBehaviour {
 
 			string temp = GameSingleton<Localizing>.instance.GetText( m_skin.GetCharName() );
 
-			if(GameSingleton<Localizing>.instance.LanguageType() == Localizing.Lang.KO){
+			if(GameSingleton<Localizing>.instance.LanguageType() == Localizing.LocalType.kr){
 				// In Korean, the suffix depends on the last syllable; (code - 16) % 28 == 0 checks
 				// for a syllable with no final consonant. It throws if the localized text is
 				// empty.
@@ -211,7 +211,7 @@ public class player : MonoBehaviour {
 
 				// On a first-ever play, the tile three steps ahead on the same line is cleared and
 				// the finger hint moves there.
-				string line = target.line + "," + (target.index + 3);
+				string line = (target.line % 5 + 5) % 5 + "," + (target.index + 3);
 				tile first = map.tileList[ line ];
 				first.ClearTile();
 

@@ -20,4 +20,7 @@ public class Define
     public const string BILLING_PLAYER_PREFS_OMITTED_RECEIPT = "BILLING_PLAYER_PREFS_OMITTED_RECEIPT";
     public const string BILLING_PLAYER_PREFS_OMITTED_TEMP = "BILLING_PLAYER_PREFS_OMITTED_TEMP";
 }
+
+public enum E_DoItType { INIT, BUYITEM, TAKEPRODUCKINFO }
+public delegate void BillingResponesDelegate(string respond);
 }

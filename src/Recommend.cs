@@ -1,0 +1,37 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Offers one character for sale after a game; a purchase owns and selects it.
+/// </summary>
+public class Recommend : MonoBehaviour {
+	public skin skin;
+	public tk2dTextMesh cha_name;
+	public BuyButton buyButton;
+
+	public void Setting(int idx)
+	{
+		skin.SetChar(idx);
+		cha_name.text = GameSingleton<Localizing>.instance.GetText(skin.list[idx].name);
+		buyButton.Setting(skin.m_skinState.m_productID, (string sku) => {
+			PlayScene.s_playerData.AddHaveCharList(idx);
+			PlayScene.s_playerData.skinType.i = 2;
+			PlayScene.s_playerData.skinIndex.i = idx;
+			GameSingleton<BelraTroManager>.instance.AchievementUnlockFromIdx(BelraTroManager.Achievement.buy_charactor);
+			PlayScene.SaveData();
+		});
+	}
+
+	/// <summary>
+	/// A random character not owned; the first one when all are owned.
+	/// </summary>
+	public void RandomSetting()
+	{
+		List<int> notHave = new List<int>();
+		for(int i=0;i<skin.list.Count;i++)
+		{
+			if(!PlayScene.s_playerData.ContainHaveChar(i)) notHave.Add(i);
+		}
+		Setting(notHave.Count > 0 ? notHave[Random.Range(0, notHave.Count)] : 0);
+	}
+}
