@@ -10,19 +10,11 @@ namespace UnityEngine
 		public bool isTrigger;
 		internal abstract Vector2 Size { get; }
 
-		void Box(out Vector2 c, out Vector2 h)
+		internal void Box(out Vector2 c, out Vector2 h)
 		{
 			Vector3 p = transform.position, s = transform.lossyScale;
 			c = new Vector2(p.x, p.y);
 			h = new Vector2(Mathf.Abs(Size.x * s.x) / 2f, Mathf.Abs(Size.y * s.y) / 2f);
-		}
-
-		internal bool Overlaps(Collider2D o)
-		{
-			Vector2 c, h, oc, oh;
-			Box(out c, out h);
-			o.Box(out oc, out oh);
-			return Mathf.Abs(c.x - oc.x) < h.x + oh.x && Mathf.Abs(c.y - oc.y) < h.y + oh.y;
 		}
 
 		internal bool Contains(Vector2 p)
@@ -77,13 +69,15 @@ namespace UnityEngine
 		static void Step()
 		{
 			List<Collider2D> cs = Active();
+			Vector2[] c = new Vector2[cs.Count], h = new Vector2[cs.Count];
+			for (int i = 0; i < cs.Count; i++) cs[i].Box(out c[i], out h[i]);
 			HashSet<(Collider2D, Collider2D)> now = new HashSet<(Collider2D, Collider2D)>();
 			List<(Collider2D, Collider2D)> enter = new List<(Collider2D, Collider2D)>();
 			for (int i = 0; i < cs.Count; i++)
 				for (int j = i + 1; j < cs.Count; j++)
 				{
 					Collider2D a = cs[i], b = cs[j];
-					if (a.gameObject == b.gameObject || !a.Overlaps(b)) continue;
+					if (a.gameObject == b.gameObject || Mathf.Abs(c[i].x - c[j].x) >= h[i].x + h[j].x || Mathf.Abs(c[i].y - c[j].y) >= h[i].y + h[j].y) continue;
 					now.Add((a, b));
 					if (!touching.Contains((a, b)) && !touching.Contains((b, a))) enter.Add((a, b));
 				}
