@@ -75,8 +75,23 @@ public static class Game
 		}, 30f);
 		bool dead = Dead(p);
 		if (dead) RunUntil(() => Scenes.Gameover.gameObject.activeSelf, 5f);
-		return string.Format("hop {0}: {1}, score {2}, max {3}, gold {4}", key,
-			dead ? (to.m_bGameover ? "died on a poison cloud" : "died") : "cloud " + p.Target.name, p.score, PlayScene.s_playerData.max_score.i, PlayScene.s_playerData.gold.i);
+		return string.Format("hop {0}: {1}, score {2}, max {3}, gold {4}{5}", key,
+			dead ? (to.m_bGameover ? "died on a poison cloud" : "died") : "cloud " + p.Target.name, p.score, PlayScene.s_playerData.max_score.i, PlayScene.s_playerData.gold.i,
+			dead ? "" : ", next row: " + NextRow(p.Target));
+	}
+
+	// the kinds of the clouds one row ahead, by hop lane
+	static string NextRow(tile from)
+	{
+		var kinds = new System.Collections.Generic.List<string>();
+		for (int lane = -2; lane <= 2; lane++)
+		{
+			tile t;
+			if (!Scenes.Map.tileList.TryGetValue(((from.line + lane) % 5 + 5) % 5 + "," + (from.index + 1), out t)) continue;
+			string kind = (t.m_bGameover ? " poison" : "") + (t.bonus ? " rainbow" : "") + (t.gold != null && t.gold.gameObject.activeSelf ? " coin" : "");
+			if (kind != "") kinds.Add(lane + kind);
+		}
+		return kinds.Count > 0 ? string.Join(", ", kinds) : "plain";
 	}
 
 	public static void Escape()
@@ -98,6 +113,7 @@ public static class Game
 	{
 		GameObject g = GameObject.Find(name);
 		if (g == null) return "send: no active object " + name;
+		if (g.GetComponent<BelraTroManager>() != null) return "send: " + name + " takes the device's answers, not buttons";
 		if (arg == null) g.SendMessage(method);
 		else
 		{
@@ -128,8 +144,10 @@ public static class Game
 		var d = PlayScene.s_playerData;
 		string owned = string.Join(",", d.GetHaveCharList().Select(c => c.i >= 0 && c.i < Scenes.Chars.Length ? Scenes.Chars[c.i] : c.i.ToString()));
 		string open = string.Join(",", Scenes.Windows.Where(w => w.Value != null && w.Value.activeInHierarchy).Select(w => w.Key));
+		title t = Scenes.Player != null ? Scenes.Player.title : null;
+		string marks = t == null ? "" : (t.achiveNew.activeSelf ? " achive" : "") + (t.collectionNew.activeSelf ? " collection" : "");
 		return string.Format("scene {0}, score {1}, max score {2}, gold {3}, owned [{4}], open windows [{5}]{6}",
-			Scenes.Current, Scenes.Player != null ? Scenes.Player.score : 0, d.max_score.i, d.gold.i, owned, open,
-			Android.Device.OpenDialog != null ? ", device dialog " + Android.Device.OpenDialog : "");
+			Scenes.Current + (Scenes.Player != null && Scenes.Player.m_skin.obj != null ? ", character " + Scenes.Player.m_skin.GetCharName() : ""), Scenes.Player != null ? Scenes.Player.score : 0, d.max_score.i, d.gold.i, owned, open,
+			(marks != "" ? ", new marks" + marks : "") + (Android.Device.OpenDialog != null ? ", device dialog " + Android.Device.OpenDialog : ""));
 	}
 }

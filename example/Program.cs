@@ -6,7 +6,7 @@ using UnityEngine;
 
 public static class Program
 {
-	const string Usage = "usage: dotnet run --project example -- [--clear] [--server URL] [--data DIR] COMMAND...\n" +
+	const string Usage = "usage: dotnet run --project example -- [--clear] [--server URL] [--data DIR] [--installed PACKAGE]... COMMAND...\n" +
 		"commands: hop [LANE] | wait SECONDS | escape | open NAME | send NAME METHOD [ARG] | dialog ok|cancel | promo CODE";
 	static readonly string[] commands = { "hop", "wait", "escape", "open", "send", "dialog", "promo" };
 
@@ -22,6 +22,7 @@ public static class Program
 				if (args[k] == "--clear") clear = true;
 				else if (args[k] == "--server") server = args[++k];
 				else if (args[k] == "--data") data = Path.GetFullPath(args[++k]);
+				else if (args[k] == "--installed") Android.Device.HackPackages.Add(args[++k]);
 				else throw new ArgumentException(args[k]);
 			}
 			Host.DataPath = data;

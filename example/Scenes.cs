@@ -276,6 +276,19 @@ public static class Scenes
 		var select = BuildSelectChar(prefabs, chars, ps);
 		t.windows.Add(BuildCollection());
 		t.windows.Add(select);
+		t.achive = Windows["achive"].GetComponent<Achive>();
+		t.collection = Windows["collection"].GetComponent<Collection>();
+		t.achiveNew = Sprite("achiveNew", t.gameObject, -3, -6);
+		t.collectionNew = Sprite("collectionNew", t.gameObject, 3, -6);
+
+		var ae = Obj("attachEnemy", null, 2 * Map.lineRange, 6);
+		var a = ae.AddComponent<AttachEnemy>();
+		a.p = p;
+		a.line = 2;
+		a.obj = Sprite("attachBody", ae, 0, 1);
+		a.lineRender = ae.AddComponent<LineRenderer>();
+		a.trail = ae.AddComponent<TrailRenderer>();
+		a.speed = 3;
 
 		var d = Obj("distance").AddComponent<distance>();
 		d.camera = follow;
@@ -359,6 +372,7 @@ public static class Scenes
 		gv.picture = Obj("picture", gv.resultPicture).AddComponent<tk2dSpriteFromTexture>();
 		gv.resultTrial = Window("resultTrial", go);
 		Art(gv.resultTrial, "trial");
+		Sprite("trialBtn", gv.resultTrial, 0, -2);
 
 		var rec = Window("recommend", go).AddComponent<Recommend>();
 		rec.skin = Skin("recommendSkin", rec.gameObject, chars);
@@ -371,6 +385,7 @@ public static class Scenes
 		var pr = Window("present", go).AddComponent<Present>();
 		pr.present = Sprite("presentBox", pr.gameObject);
 		pr.gain = Obj("presentGain", pr.gameObject, 0, 0, 0, false);
+		pr.gain.AddComponent<AttachSound>().soundName = "gold";
 		pr.add = Pack("presentAdd", pr.gain);
 		pr.time = Text("presentTime", pr.gain, "", 0, -2);
 		gv.present = pr;

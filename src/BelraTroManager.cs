@@ -356,6 +356,7 @@ public class BelraTroManager : GameSingleton<BelraTroManager>
 	// Facebook Share
 	public void ShareFacebook(string message, string link, string photo, System.Action facebookShareListener) {
 		m_facebookShareListener = facebookShareListener;
+		javaObject.CallStatic ("ShareFacebook", message, link, "file://" + photo);
 	}
 
 	void onFacebookShare(string ret) {
@@ -369,6 +370,7 @@ public class BelraTroManager : GameSingleton<BelraTroManager>
 	// Twitter Share
 	public void ShareTweet(string message, string link, string photo, System.Action tweetShareListener) {
 		m_tweetShareListener = tweetShareListener;
+		javaObject.CallStatic ("ShareTweet", message, link, "file://" + photo);
 	}
 
 	void onTweetShare(string ret) {
@@ -400,6 +402,7 @@ public class BelraTroManager : GameSingleton<BelraTroManager>
 
 	// systemMessage
 	public void SystemMessageOk(string msg) {
+		m_SystemMessageListener = null;
 		javaObject.CallStatic ("systemMessage",
 			Localizing.instance.GetText("title_full"), 
 			msg, 

@@ -367,6 +367,18 @@ public class Gameover : MonoBehaviour
         PlayScene.LoadingScene();
     }
 
+    void goTrial()
+    {
+        PlayScene.s_trialIdx.i = resultRecommend.RandomNotHave();
+        PlayScene.s_trial.i = 1;
+        PlayScene.s_playerData.skinType.i = 2;
+        PlayScene.s_playerData.skinIndex.i = PlayScene.s_trialIdx.i;
+        TimeSpan timeSpan = DateTime.Now - DateTime.Parse("1970-01-01 09:00:00");
+        PlayScene.s_playerData.trial_TimeStamp.i = Convert.ToInt32(timeSpan.TotalSeconds);
+        PlayScene.SaveData();
+        PlayScene.LoadingScene();
+    }
+
     void showRank()
     {
         GameSingleton<BelraTroManager>.instance.ShowLeaderboard();

@@ -22,16 +22,21 @@ public class Recommend : MonoBehaviour {
 		});
 	}
 
+	public void RandomSetting()
+	{
+		Setting(RandomNotHave());
+	}
+
 	/// <summary>
 	/// A random character not owned; the first one when all are owned.
 	/// </summary>
-	public void RandomSetting()
+	public int RandomNotHave()
 	{
 		List<int> notHave = new List<int>();
 		for(int i=0;i<skin.list.Count;i++)
 		{
 			if(!PlayScene.s_playerData.ContainHaveChar(i)) notHave.Add(i);
 		}
-		Setting(notHave.Count > 0 ? notHave[Random.Range(0, notHave.Count)] : 0);
+		return notHave.Count > 0 ? notHave[Random.Range(0, notHave.Count)] : 0;
 	}
 }

@@ -71,6 +71,7 @@ public class getCharWindow : MonoBehaviour {
 		// index.
 		PlayScene.s_playerData.skinType.i = 2;
 		PlayScene.s_playerData.skinIndex.i = a;
+		PlayScene.s_playerData.gold.i -= 100;
 		PlayScene.SaveData();
 
 		SoundManager.PlaySound("getChar");

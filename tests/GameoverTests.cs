@@ -135,10 +135,10 @@ public class GameoverTests : GameTest
 			int gold = D.gold.i;
 			Game.Open("platformShare");
 			Game.Send("platformShare", method);
-			UnityPlayer.UnitySendMessage("BelraTroManagerInstance", answer, "0");
 			Frames(1);
-			Assert.Equal(gold, D.gold.i);
-			UnityPlayer.UnitySendMessage("BelraTroManagerInstance", answer, "1");
+			Assert.Equal(gold + 20, D.gold.i);
+			Assert.EndsWith("|https://share.example/JumpSky|file://" + png, Device.Shares.Last());
+			UnityPlayer.UnitySendMessage("BelraTroManagerInstance", answer, "0");
 			Frames(1);
 			Assert.Equal(gold + 20, D.gold.i);
 			Assert.Equal("+20", g.gainGold.goldText.text);
@@ -159,7 +159,10 @@ public class GameoverTests : GameTest
 		Assert.True(g.charGainBtn.activeSelf);
 		Game.Send("gameover", "charGain");
 		Frames(1);
+		Assert.True(Scenes.CharWindow.buy_btn.activeSelf);
 		Game.Send("characterbox", "GetSkin");
+		Frames(1);
+		Assert.False(Scenes.CharWindow.buy_btn.activeSelf);
 		int a = D.skinIndex.i;
 		Assert.Contains(a, new[] { 1, 2, 3 });
 		Assert.Equal(L(Scenes.Chars[a]), Scenes.CharWindow.cha_name.text);
@@ -167,6 +170,7 @@ public class GameoverTests : GameTest
 		Reload();
 		Assert.Equal(new[] { 0, a }, D.GetHaveCharList().Select(c => c.i));
 		Assert.Equal(2, D.skinType.i);
+		Assert.Equal(0, D.gold.i);
 	}
 
 	[Fact]
@@ -183,6 +187,49 @@ public class GameoverTests : GameTest
 		Frames(1);
 		Assert.Single(D.GetHaveCharList());
 		Assert.Equal(0, D.skinType.i);
+	}
+
+	[Fact]
+	public void TrialButtonPlaysANotOwnedCharacterOnceThenRecommendsIt()
+	{
+		Over();
+		Game.Open("resultTrial");
+		var before = Scenes.Player;
+		Game.Send("gameover", "goTrial");
+		Assert.True(Game.RunUntil(() => Scenes.Player != before && Game.InPlay, 10));
+		int idx = PlayScene.s_trialIdx.i;
+		string name = Scenes.Player.m_skin.GetCharName();
+		Assert.False(D.ContainHaveChar(idx));
+		Assert.Equal(Scenes.Chars[idx], name);
+		Assert.Equal(0, PlayScene.s_trial.i);
+		Assert.InRange(D.trial_TimeStamp.i, Now - 5, Now);
+		Scenes.Player.SendMessage("Die", true);
+		Assert.True(Game.RunUntil(() => On("recommend"), 5));
+		Assert.Equal(L(name), Scenes.Gameover.resultRecommend.cha_name.text);
+		Assert.Equal("$0.99", Scenes.Gameover.resultRecommend.buyButton.tm.text);
+		before = Scenes.Player;
+		Game.Send("gameover", "goGame");
+		Assert.True(Game.RunUntil(() => Scenes.Player != before && Game.InPlay, 10));
+		Assert.Equal("base", Scenes.Player.m_skin.GetCharName());
+	}
+
+	[Fact]
+	public void TitleMarksShowAnUnclaimedRewardAndAnUnseenMilestone()
+	{
+		Play();
+		var t = Scenes.Player.title;
+		Frames(1);
+		Assert.False(t.achiveNew.activeSelf || t.collectionNew.activeSelf);
+		Game.Open("achive");
+		Game.Send("achive", "likeGame");
+		Assert.True(t.achiveNew.activeSelf);
+		Game.Send("achiveSlot0", "clickReward");
+		Assert.False(t.achiveNew.activeSelf);
+		for (int i = 1; i < 5; i++) D.AddHaveCharList(i);
+		Frames(1);
+		Assert.True(t.collectionNew.activeSelf);
+		Game.Open("collection");
+		Assert.False(t.collectionNew.activeSelf);
 	}
 
 	[Fact]
@@ -225,21 +272,25 @@ public class GameoverTests : GameTest
 	{
 		using (var server = GameServer.Server.Start(0, "GIFT"))
 		{
-			Play();
+			Over();
+			Game.Send("gameover", "freeGift");
+			Game.Send("present", "play");
+			Game.Dialog(false);
 			Network.instance.SetGameServerURL(server.Url);
 			Game.Open("option");
 			Game.Send("option", "clickPromotionCode");
 			Game.Promo("GIFT");
-			Assert.Equal(100, D.gold.i);
+			Assert.Equal(220, D.gold.i);
 			Assert.Equal("systemMessage", Device.OpenDialog);
 			Game.Dialog(true);
+			Assert.Empty(Device.Alarms);
 			foreach (string code in new[] { "GIFT", "WRONG" })
 			{
 				Game.Send("option", "clickPromotionCode");
 				Device.Promo(code);
 				Game.RunReal(() => false, 0.3f);
 			}
-			Assert.Equal(100, D.gold.i);
+			Assert.Equal(220, D.gold.i);
 			Assert.Null(Device.OpenDialog);
 			Game.Send("option", "clickRestoreProduct");
 			Game.Send("option", "clickPromotionCode");
@@ -264,9 +315,9 @@ public class GameoverTests : GameTest
 	[Fact]
 	public void AchievementThresholdsLikeAndTheOnceOnlyReward()
 	{
-		Play();
 		D.max_score.i = 1099;
 		PlayScene.s_cumulative_score.i = 4999;
+		Play();
 		var a = Scenes.Windows["achive"].GetComponent<Achive>();
 		Assert.True(a.IsNew());
 		Func<string> done = () => string.Concat(a.m_slotList.Select(s => s.m_button.activeSelf ? "1" : "0"));

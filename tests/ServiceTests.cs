@@ -370,22 +370,16 @@ public class EffectTests : GameTest
 		Game.Hop();
 		var p = Scenes.Player;
 		Assert.NotNull(p.Target);
-		var e = Scenes.Obj("enemy", null, 0, p.transform.position.y);
-		var a = e.AddComponent<AttachEnemy>();
-		a.p = p;
+		var a = GameObject.Find("attachEnemy").GetComponent<AttachEnemy>();
 		a.line = p.Target.line - 4;
-		a.obj = Scenes.Obj("body", e);
-		a.lineRender = e.AddComponent<LineRenderer>();
-		a.trail = e.AddComponent<TrailRenderer>();
-		a.speed = 3;
 		Frames(1);
-		Assert.Equal(5 * Map.lineRange, e.transform.position.x, 3);
+		Assert.Equal(7 * Map.lineRange, a.transform.position.x, 3);
 		Assert.Equal(p.Target.line + 1, a.line);
 		Assert.Equal(0f, a.trail.time);
 		Frames(1);
 		Assert.Equal(0.5f, a.trail.time);
-		e.transform.position = new Vector3(0, p.transform.position.y - 9, 0);
+		a.transform.position = new Vector3(0, p.transform.position.y - 9, 0);
 		Frames(1);
-		Assert.False(e);
+		Assert.False(a);
 	}
 }

@@ -53,12 +53,19 @@ namespace Android
 			return c.NativeName;
 		}
 
-		public static void ShareImage(string title, string text, string uri)
+		public static void ShareImage(string title, string text, string uri) { Share(title, text, uri); }
+
+		public static void ShareFacebook(string message, string link, string uri) { Send("onFacebookShare", Share(message, link, uri) ? "1" : "0"); }
+
+		public static void ShareTweet(string message, string link, string uri) { Send("onTweetShare", Share(message, link, uri) ? "1" : "0"); }
+
+		static bool Share(string title, string text, string uri)
 		{
 			string path = uri.StartsWith("file://") ? uri.Substring(7) : uri;
-			if (!File.Exists(path)) { Print("share failed, no file " + path); return; }
+			if (!File.Exists(path)) { Print("share failed, no file " + path); return false; }
 			Device.Shares.Add(title + "|" + text + "|" + uri);
 			Print("share " + title + " | " + text + " | " + uri);
+			return true;
 		}
 
 		public static void PickImage(int size)
