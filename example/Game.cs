@@ -128,8 +128,9 @@ public static class Game
 		var d = PlayScene.s_playerData;
 		string owned = string.Join(",", d.GetHaveCharList().Select(c => c.i >= 0 && c.i < Scenes.Chars.Length ? Scenes.Chars[c.i] : c.i.ToString()));
 		string open = string.Join(",", Scenes.Windows.Where(w => w.Value != null && w.Value.activeInHierarchy).Select(w => w.Key));
-		return string.Format("scene {0}, score {1}, max score {2}, gold {3}, owned [{4}], open windows [{5}]{6}",
+		return string.Format("scene {0}, score {1}, max score {2}, gold {3}, owned [{4}], open windows [{5}]{6}{7}",
 			Scenes.Current, Scenes.Player != null ? Scenes.Player.score : 0, d.max_score.i, d.gold.i, owned, open,
+			Scenes.Player != null ? ", name line \"" + Scenes.Player.name_down.text + "\"" : "",
 			Android.Device.OpenDialog != null ? ", device dialog " + Android.Device.OpenDialog : "");
 	}
 }

@@ -471,7 +471,10 @@ public static class Scenes
 		sl.charRandom = Sprite("charRandom", g).transform;
 		sl.charAxis = Obj("charAxis", g).transform;
 		sl.CustumslotAxis = Obj("custumAxis", g).transform;
-		ps.skinlist = SkinList = sl;
+		ps.skinlist = SkinList = sc.m_skinList = sl;
+		var price = Text("selectBuy", w, "", 0, -4);
+		sc.buyButton = price.gameObject.AddComponent<BuyButton>();
+		sc.buyButton.tm = price;
 		return w;
 	}
 
@@ -482,6 +485,7 @@ public static class Scenes
 		Label("collection", w, 0, 6);
 		col.m_count = Text("collectionCount", w, "", 0, 5);
 		col.m_skinList = SkinList.gameObject;
+		SkinList.selectWindow.m_collection = w;
 		col.m_slotList = new Collection_Slot[8];
 		for (int i = 0; i < 8; i++)
 		{

@@ -448,4 +448,54 @@ public class GameoverTests : GameTest
 		Assert.Equal(-2, Scenes.SkinList.select);
 		Assert.Null(PlayScene.GetSelectChar());
 	}
+
+	[Fact]
+	public void CharacterWindowBacksOpensTheCollectionBuysAndSelectsForTheNextPlay()
+	{
+		D.AddHaveCharList(3);
+		Play();
+		var s = Scenes.SkinList;
+		Game.Open("selectChar");
+		Game.Send("selectChar", "clickCollection");
+		Assert.False(s.gameObject.activeSelf);
+		Game.Escape();
+		Assert.True(On("selectChar") && s.gameObject.activeSelf && !On("collection"));
+		s.goSelect(2);
+		Game.Send("selectChar", "clickSelect");
+		Assert.Equal("$0.99", s.selectWindow.buyButton.tm.text);
+		Assert.Equal(0, D.skinType.i);
+		Device.Pay("item_axe");
+		s.goSelect(3);
+		Game.Send("selectChar", "clickSelect");
+		Frames(2);
+		Assert.Equal(new[] { 2, 2 }, new[] { D.skinType.i, D.skinIndex.i });
+		s.goSelectFromIdx(3);
+		Game.Send("selectChar", "clickSelect");
+		Assert.True(Game.RunUntil(() => Scenes.Current == "loading", 2) && Game.RunUntil(() => Game.InPlay, 5));
+		Assert.Equal(L("char_3"), Scenes.Player.name_down.text);
+		Game.Open("selectChar");
+		Game.Escape();
+		Assert.True(Scenes.Player.title.IsAblePlay());
+	}
+
+	[Fact]
+	public void BoughtCustomSlotTakesAnOwnedCharacterAndTheGallerysPicture()
+	{
+		Device.Pay("custum_unlock_slot_1");
+		Device.GalleryFile = Path.Combine(Host.DataPath, "pic.png");
+		File.WriteAllBytes(Device.GalleryFile, new Texture2D(4, 4).EncodeToPNG());
+		Play();
+		Game.Open("selectChar");
+		Game.Send("selectChar", "clickCustum", "1");
+		Assert.False(Scenes.SkinList.charRandom.gameObject.activeSelf);
+		Game.Send("selectChar", "clickSelect");
+		Frames(1);
+		Assert.Equal(-1, Scenes.SkinList.select);
+		Assert.True(File.Exists(Path.Combine(Host.DataPath, "custum1.png")));
+		Game.Send("selectChar", "clickSelect");
+		Reload();
+		Assert.Equal(new[] { 1, 0, 0 }, new[] { D.skinType.i, D.skinIndex.i, D.custumChar[0].idx.i });
+		Play(true);
+		Assert.Equal(4, Scenes.Player.m_skin.custumSprite.texture.width);
+	}
 }
