@@ -60,6 +60,10 @@ public static class Game
 		RunUntil(() => InPlay && !Dead(Scenes.Player), 5f);
 		player p = Scenes.Player;
 		if (p == null || Dead(p)) return "hop: no player in play";
+		// as a player would, waits until the camera has caught up enough for the tap to land where it is aimed
+		Transform cam = Camera.main.transform;
+		Vector3 seen = Vector3.zero;
+		RunUntil(() => { bool settled = (cam.position - seen).magnitude < 0.1f; seen = cam.position; return settled; }, 2f);
 		tile from = p.Target;
 		int line = (from != null ? from.line : 0) + lane;
 		string key = ((line % 5 + 5) % 5) + "," + (from != null ? from.index + 1 : 0);

@@ -1,12 +1,14 @@
 // The game's scenes, built in code as its scripts look them up; blank placeholder art.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 public static class Scenes
 {
-	public static readonly string[] Chars = { "base", "char_1", "char_2", "char_3", "char_4", "char_5", "char_6", "char_7", "char_8" };
-	public static readonly string[] Skus = { "", "item_angel", "item_axe", "item_basketball", "item_bat", "item_bee", "item_blackchicken", "item_blackdog", "item_blenddog" };
+	// base, then one character per item_ product of the store's list, in its order
+	public static string[] Skus => new[] { "" }.Concat(BelraTroManager.instance.GetComponent<billing.BillingBroker>().m_productList.Keys.Where(k => k.StartsWith("item_"))).ToArray();
+	public static string[] Chars => Skus.Select(k => k == "" ? "base" : k.Substring(5)).ToArray();
 	public static readonly Dictionary<string, GameObject> Windows = new Dictionary<string, GameObject>();
 	public static bool Clear;
 	public static string Current;
@@ -140,30 +142,38 @@ public static class Scenes
 		return Obj("prefabs", null, 0, 0, 0, false);
 	}
 
-	// characters: SkinState prefabs, one per name in Chars
+	// characters: SkinState prefabs, one per name in Chars. The game's manager starts billing when first
+	// touched and the device posts the store's product list for the next frame: until then the list waits.
 	public static List<GameObject> Characters(GameObject prefabs)
 	{
 		var list = new List<GameObject>();
-		for (int i = 0; i < Chars.Length; i++)
+		Action fill = () => Characters(prefabs, list, Chars, Skus);
+		if (BelraTroManager.instance.IsReadyProduct()) fill();
+		else Host.Post(fill);
+		return list;
+	}
+
+	static void Characters(GameObject prefabs, List<GameObject> list, string[] chars, string[] skus)
+	{
+		for (int i = 0; i < chars.Length; i++)
 		{
-			var c = Obj(Chars[i], prefabs);
+			var c = Obj(chars[i], prefabs);
 			SkinClips(c);
 			var s = c.AddComponent<SkinState>();
-			s.image = Art(Obj("image", c), Chars[i]);
-			s.dieImage = Art(Obj("dieImage", c, 0, 0, 0, false), Chars[i] + "_die");
+			s.image = Art(Obj("image", c), chars[i]);
+			s.dieImage = Art(Obj("dieImage", c, 0, 0, 0, false), chars[i] + "_die");
 			s.moveType = (SkinState.MoveType)(i % 3);
 			s.m_bgType = i % 2;
 			s.m_bgEffectType = i % 2;
 			s.m_rainbowTrailType = i / 2 % 2;
 			s.m_move_sound = "move";
 			s.m_cloud_sound = "cloud";
-			s.m_productID = Skus[i];
+			s.m_productID = skus[i];
 			s.m_lottoType = i >= 1 && i <= 3 ? 1 : 0;
 			if (i % 4 == 1) Trail("trail", c);
 			if (i % 4 == 2) Obj("sparkle", c).AddComponent<ParticleSystem>();
 			list.Add(c);
 		}
-		return list;
 	}
 
 	public static skin Skin(string name, GameObject parent, List<GameObject> chars, bool active = true)

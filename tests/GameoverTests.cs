@@ -170,6 +170,23 @@ public class GameoverTests : GameTest
 	}
 
 	[Fact]
+	public void DrawsPastTenOwnedStartTheNextPlayWithTheBoostAndReachTheTenMilestone()
+	{
+		Play();
+		D.gold.i = 100000;
+		Show(0);
+		Game.Send("gameover", "charGain");
+		Frames(1);
+		for (int i = 0; i < 200 && D.GetHaveCharList().Count <= 10; i++) Game.Send("characterbox", "GetSkin");
+		Assert.Equal(11, D.GetHaveCharList().Count);
+		Game.Escape();
+		Assert.True(Game.RunUntil(() => Scenes.Current == "play" && Game.InPlay, 5));
+		Assert.True(Scenes.Map.tileList["0,0"].rainbow.activeSelf);
+		Game.Open("collection");
+		Assert.False(Scenes.Windows["collection"].GetComponent<Collection>().m_slotList[1].m_lock.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void RecommendAfterATrialOffersTheTriedCharacterAndAnUnpaidBuyChangesNothing()
 	{
 		var g = Play();
@@ -177,7 +194,7 @@ public class GameoverTests : GameTest
 		Show(0, 1000, true);
 		Assert.True(On("recommend"));
 		Assert.False(g.resultReward.activeSelf);
-		Assert.Equal(L("char_5"), g.resultRecommend.cha_name.text);
+		Assert.Equal(L("bee"), g.resultRecommend.cha_name.text);
 		Assert.Equal("$0.99", g.resultRecommend.buyButton.tm.text);
 		Game.Send("buyButton", "Buy");
 		Frames(1);

@@ -101,7 +101,7 @@ public class PlayTests : GameTest
 	{
 		Play(d => { PlayScene.s_trial.i = 1; d.skinType.i = 2; d.skinIndex.i = 5; d.language.i = (int)Localizing.LocalType.eng; });
 		Assert.Contains(SoundManager.instance.m_audioList, a => a.data.name == "bgm" && a.isPlaying && a.audioSource.loop);
-		Assert.Equal("Frog", P.name_down.text);
+		Assert.Equal("Bee", P.name_down.text);
 		Assert.Equal(0, PlayScene.s_trial.i);
 		Assert.Equal("bg1(Clone)", P.rootTrans.GetChild(0).name);
 		Assert.NotNull(GameObject.Find("snow(Clone)"));
@@ -443,7 +443,7 @@ public class PlayTests : GameTest
 	[Fact]
 	public void KoreanNamesTakeTheSuffixByTheirLastSyllable()
 	{
-		foreach (var (c, name) in new[] { (1, "토끼여"), (4, "펭귄이여") })
+		foreach (var (c, name) in new[] { (1, "천사여"), (3, "농구공이여") })
 		{
 			Play(d => { d.language.i = (int)Localizing.LocalType.kr; d.AddHaveCharList(c); d.skinType.i = 2; d.skinIndex.i = c; });
 			Assert.Equal(name, P.name_down.text);
