@@ -149,7 +149,7 @@ public static class Game
 		string owned = string.Join(",", d.GetHaveCharList().Select(c => c.i >= 0 && c.i < Scenes.Chars.Length ? Scenes.Chars[c.i] : c.i.ToString()));
 		string open = string.Join(",", Scenes.Windows.Where(w => w.Value != null && w.Value.activeInHierarchy).Select(w => w.Key));
 		title t = Scenes.Player != null ? Scenes.Player.title : null;
-		string marks = t == null ? "" : (t.achiveNew.activeSelf ? " achive" : "") + (t.collectionNew.activeSelf ? " collection" : "");
+		string marks = t == null ? "" : (t.achiveNew.activeInHierarchy ? " achive" : "") + (t.collectionNew.activeInHierarchy ? " collection" : "");
 		return string.Format("scene {0}, score {1}, max score {2}, gold {3}, owned [{4}], open windows [{5}]{6}",
 			Scenes.Current + (Scenes.Player != null && Scenes.Player.m_skin.obj != null ? ", character " + Scenes.Player.m_skin.GetCharName() : ""), Scenes.Player != null ? Scenes.Player.score : 0, d.max_score.i, d.gold.i, owned, open,
 			(marks != "" ? ", new marks" + marks : "") + (Android.Device.OpenDialog != null ? ", device dialog " + Android.Device.OpenDialog : ""));
