@@ -65,8 +65,7 @@ public static class Game
 		Vector3 seen = Vector3.zero;
 		RunUntil(() => { bool settled = (cam.position - seen).magnitude < 0.1f; seen = cam.position; return settled; }, 2f);
 		tile from = p.Target;
-		int line = (from != null ? from.line : 0) + lane;
-		string key = ((line % 5 + 5) % 5) + "," + (from != null ? from.index + 1 : 0);
+		string key = Key(from, lane);
 		tile to;
 		if (!Scenes.Map.tileList.TryGetValue(key, out to)) return "hop: no cloud " + key;
 		Tap(to.baseImage.transform.position);
@@ -84,6 +83,13 @@ public static class Game
 			dead ? "" : ", next row: " + NextRow(p.Target));
 	}
 
+	// the map's key of the cloud one row ahead of from, LANE beside it
+	static string Key(tile from, int lane)
+	{
+		int line = (from != null ? from.line : 0) + lane;
+		return ((line % 5 + 5) % 5) + "," + (from != null ? from.index + 1 : 0);
+	}
+
 	// the kinds of the clouds one row ahead, by hop lane
 	static string NextRow(tile from)
 	{
@@ -91,7 +97,7 @@ public static class Game
 		for (int lane = -2; lane <= 2; lane++)
 		{
 			tile t;
-			if (!Scenes.Map.tileList.TryGetValue(((from.line + lane) % 5 + 5) % 5 + "," + (from.index + 1), out t)) continue;
+			if (!Scenes.Map.tileList.TryGetValue(Key(from, lane), out t)) continue;
 			string kind = (t.m_bGameover ? " poison" : "") + (t.bonus ? " rainbow" : "") + (t.gold != null && t.gold.gameObject.activeSelf ? " coin" : "");
 			if (kind != "") kinds.Add(lane + kind);
 		}
@@ -146,7 +152,8 @@ public static class Game
 	public static string Status()
 	{
 		var d = PlayScene.s_playerData;
-		string owned = string.Join(",", d.GetHaveCharList().Select(c => c.i >= 0 && c.i < Scenes.Chars.Length ? Scenes.Chars[c.i] : c.i.ToString()));
+		string[] chars = Scenes.Chars;
+		string owned = string.Join(",", d.GetHaveCharList().Select(c => c.i >= 0 && c.i < chars.Length ? chars[c.i] : c.i.ToString()));
 		string open = string.Join(",", Scenes.Windows.Where(w => w.Value != null && w.Value.activeInHierarchy).Select(w => w.Key));
 		title t = Scenes.Player != null ? Scenes.Player.title : null;
 		string marks = t == null ? "" : (t.achiveNew.activeInHierarchy ? " achive" : "") + (t.collectionNew.activeInHierarchy ? " collection" : "");

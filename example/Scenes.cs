@@ -77,6 +77,15 @@ public static class Scenes
 		return r;
 	}
 
+	// a store button showing its product's price
+	static BuyButton Buy(string name, GameObject parent)
+	{
+		var price = Text(name, parent, "", 0, -4);
+		var b = price.gameObject.AddComponent<BuyButton>();
+		b.tm = price;
+		return b;
+	}
+
 	public static GameObject Window(string name, GameObject parent = null)
 	{
 		var g = Obj(name, parent, 0, 0, -20, false);
@@ -387,9 +396,7 @@ public static class Scenes
 		var rec = Window("recommend", go).AddComponent<Recommend>();
 		rec.skin = Skin("recommendSkin", rec.gameObject, chars);
 		rec.cha_name = Text("recommendName", rec.gameObject, "", 0, -2);
-		var price = Text("buyButton", rec.gameObject, "", 0, -4);
-		rec.buyButton = price.gameObject.AddComponent<BuyButton>();
-		rec.buyButton.tm = price;
+		rec.buyButton = Buy("buyButton", rec.gameObject);
 		gv.resultRecommend = rec;
 
 		var pr = Window("present", go).AddComponent<Present>();
@@ -497,9 +504,7 @@ public static class Scenes
 		sl.charAxis = Obj("charAxis", g).transform;
 		sl.CustumslotAxis = Obj("custumAxis", g).transform;
 		ps.skinlist = SkinList = sc.m_skinList = sl;
-		var price = Text("selectBuy", w, "", 0, -4);
-		sc.buyButton = price.gameObject.AddComponent<BuyButton>();
-		sc.buyButton.tm = price;
+		sc.buyButton = Buy("selectBuy", w);
 		return w;
 	}
 

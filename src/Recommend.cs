@@ -13,13 +13,19 @@ public class Recommend : MonoBehaviour {
 	{
 		skin.SetChar(idx);
 		cha_name.text = GameSingleton<Localizing>.instance.GetText(skin.list[idx].name);
-		buyButton.Setting(skin.m_skinState.m_productID, (string sku) => {
-			PlayScene.s_playerData.AddHaveCharList(idx);
-			PlayScene.s_playerData.skinType.i = 2;
-			PlayScene.s_playerData.skinIndex.i = idx;
-			GameSingleton<BelraTroManager>.instance.AchievementUnlockFromIdx(BelraTroManager.Achievement.buy_charactor);
-			PlayScene.SaveData();
-		});
+		buyButton.Setting(skin.m_skinState.m_productID, (string sku) => Bought(idx));
+	}
+
+	/// <summary>
+	/// A bought character is owned and selected, and saved.
+	/// </summary>
+	public static void Bought(int idx)
+	{
+		PlayScene.s_playerData.AddHaveCharList(idx);
+		PlayScene.s_playerData.skinType.i = 2;
+		PlayScene.s_playerData.skinIndex.i = idx;
+		GameSingleton<BelraTroManager>.instance.AchievementUnlockFromIdx(BelraTroManager.Achievement.buy_charactor);
+		PlayScene.SaveData();
 	}
 
 	public void RandomSetting()

@@ -89,14 +89,7 @@ public class SelectChar : MonoBehaviour {
 		}
 		else
 		{
-			buyButton.Setting(s.m_productID, (string sku) => {
-				int idx = m_skinList.GetProduct(sku).idx;
-				data.AddHaveCharList(idx);
-				data.skinType.i = 2;
-				data.skinIndex.i = idx;
-				GameSingleton<BelraTroManager>.instance.AchievementUnlockFromIdx(BelraTroManager.Achievement.buy_charactor);
-				PlayScene.SaveData();
-			});
+			buyButton.Setting(s.m_productID, (string sku) => Recommend.Bought(m_skinList.GetProduct(sku).idx));
 			buyButton.SendMessage("Buy");
 			return;
 		}
