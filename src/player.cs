@@ -86,7 +86,7 @@ public class player : MonoBehaviour {
 		else bTrial = false;
 
 		// trial and haveCharList check
-		if( !bTrial && PlayScene.s_playerData.skinType.i != 0 && !PlayScene.s_playerData.ContainHaveChar( PlayScene.s_playerData.skinIndex.i ) ) {
+		if( !bTrial && PlayScene.s_playerData.skinType.i == 2 && !PlayScene.s_playerData.ContainHaveChar( PlayScene.s_playerData.skinIndex.i ) ) {
 
 			PlayScene.s_playerData.skinType.i = 0;
 			PlayScene.SaveData();

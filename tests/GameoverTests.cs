@@ -550,6 +550,7 @@ public class GameoverTests : GameTest
 	public void BoughtCustomSlotTakesAnOwnedCharacterAndTheGallerysPicture()
 	{
 		Device.Pay("custum_unlock_slot_1");
+		Device.Pay("custum_unlock_slot_2");
 		Device.GalleryFile = Path.Combine(Host.DataPath, "pic.png");
 		File.WriteAllBytes(Device.GalleryFile, new Texture2D(4, 4).EncodeToPNG());
 		Play();
@@ -565,5 +566,16 @@ public class GameoverTests : GameTest
 		Assert.Equal(new[] { 1, 0, 0 }, new[] { D.skinType.i, D.skinIndex.i, D.custumChar[0].idx.i });
 		Play(true);
 		Assert.Equal(4, Scenes.Player.m_skin.custumSprite.texture.width);
+		File.WriteAllBytes(Device.GalleryFile, new Texture2D(8, 8).EncodeToPNG());
+		Game.Open("selectChar");
+		Game.Send("selectChar", "clickCustum", "2");
+		Game.Send("selectChar", "clickSelect");
+		Frames(1);
+		Game.Send("selectChar", "clickSelect");
+		Reload();
+		Play(true);
+		Assert.Equal(new[] { 1, 1 }, new[] { D.skinType.i, D.skinIndex.i });
+		Assert.True(Scenes.Player.m_skin.custumSprite.gameObject.activeSelf);
+		Assert.Equal(8, Scenes.Player.m_skin.custumSprite.texture.width);
 	}
 }
