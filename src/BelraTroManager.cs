@@ -40,6 +40,7 @@ public class BelraTroManager : GameSingleton<BelraTroManager>
 		QualitySettings.vSyncCount = 0;    // VSync를 사용하지 않는다。
 		Application.targetFrameRate = 60;  // 60FPS로 정한다。
 
+		if (Application.platform == RuntimePlatform.Android)
 		using (AndroidJavaClass Player = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		using(AndroidJavaObject obj_activity = Player.GetStatic<AndroidJavaObject>("currentActivity"))
 		{

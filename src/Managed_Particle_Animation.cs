@@ -4,8 +4,8 @@ using System.Collections;
 public class Managed_Particle_Animation : MonoBehaviour {
 	public float destoryDelayTime;
 	void Start () {
-		StartCoroutine(CheckFinish());
 		particleSystem.Play();
+		StartCoroutine(CheckFinish());
 	}
 	/// <summary>
 	/// Waits until every particle has died, then destoryDelayTime more seconds, then destroys the

@@ -15,8 +15,9 @@ public class Meteo_Patten : MonoBehaviour {
 	void Update () {
 		// Falls speed units per second along its local y.
 		transform.Translate(0, -Time.deltaTime*speed, 0);
-		// Wraps horizontally to stay within 10 units of the player. The trail time is zeroed so
-		// the jump leaves no streak.
+		trail.time = trailTime;
+		// Wraps horizontally to stay within 10 units of the player. The trail time is zeroed for
+		// that frame so the jump leaves no streak.
 		if(transform.position.x - p.transform.position.x < -10)
 		{
 			trail.time = 0f;

@@ -259,11 +259,18 @@ public class PlayScene : MonoBehaviour
         string s2 = PlayerPrefs.GetString("data2");
         if (!string.IsNullOrEmpty(s2))
         {
-            string data2 = Decrypt("uuid", "data", s2);
-            BinaryFormatter bf2 = new BinaryFormatter();
-            MemoryStream ms2 = new MemoryStream(Convert.FromBase64String(data2));
-            Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
-            s_cumulative_score = bf2.Deserialize(ms2) as class_secure_xor;
+            try
+            {
+                string data2 = Decrypt("uuid", "data", s2);
+                BinaryFormatter bf2 = new BinaryFormatter();
+                MemoryStream ms2 = new MemoryStream(Convert.FromBase64String(data2));
+                Environment.SetEnvironmentVariable("MONO_REFLECTION_SERIALIZER", "yes");
+                s_cumulative_score = bf2.Deserialize(ms2) as class_secure_xor;
+            }
+            catch (Exception e)
+            {
+                Debug.Log(e.ToString());
+            }
         }
 
         s_isLike = PlayerPrefs.GetInt("isLike", 0);

@@ -149,7 +149,7 @@ public class SoundManager : GameSingleton<SoundManager> {
 		if(m_ClipList.ContainsKey(name))
 		{
 			// Looping sounds get their own AudioControl outside the reuse pool; it stays in
-			// m_audioList until Remove runs, for instance at the end of a fade-out.
+			// m_audioList until Remove runs, when it is stopped or at the end of a fade-out.
 			control = new AudioControl();
 			m_audioList.Add(control);
 			m_ClipList[name].SetAudioSource(control);
@@ -166,9 +166,9 @@ public class SoundManager : GameSingleton<SoundManager> {
 			Debug.LogWarning("사운드 초기화가 되지 않은 상태입니다.");
 		}
 
-		// Stops pooled sources and controls alike, but removes none of them, so the added
-		// AudioSource components remain.
-		for (int i = 0; i < m_audioList.Count; ++i) {
+		// Stops pooled sources and controls alike; a stopped control also removes itself and its
+		// AudioSource, so the list is walked from the end.
+		for (int i = m_audioList.Count - 1; i >= 0; --i) {
 			m_audioList[i].Stop();
 		}
 	}
@@ -180,7 +180,7 @@ public class SoundManager : GameSingleton<SoundManager> {
 		
 		if(m_ClipList.ContainsKey(name))
 		{
-			for (int i = 0; i < m_audioList.Count; ++i) {
+			for (int i = m_audioList.Count - 1; i >= 0; --i) {
 				if(m_audioList[i].data != null && m_audioList[i].data.name == name) {
 					m_audioList[i].Stop();
 				}
@@ -429,6 +429,11 @@ public class SoundManager : GameSingleton<SoundManager> {
 
 		public void RemoveEvent(){
 			m_Event = null;
+		}
+
+		public override void Stop(){
+			base.Stop();
+			Remove();
 		}
 
 		public virtual void FadeIn(float time){

@@ -375,7 +375,7 @@ public class player : MonoBehaviour {
 				
 			}
 			
-			if( rate > 0.9f )
+			if( rate > 0.9f && Target != null )
 
 			{
 				if( !Target.down ) {
@@ -397,7 +397,7 @@ public class player : MonoBehaviour {
 			
 		// Landing rules in priority order: the start boost first, then the remaining rainbow
 		// chain, then the end of super, then stopping the camera.
-		if( rate == 1 && !Target.m_bGameover ) {
+		if( rate == 1 && Target != null && !Target.m_bGameover ) {
 				
 				if( score < until ) {
 

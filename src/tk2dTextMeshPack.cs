@@ -20,7 +20,9 @@ public class tk2dTextMeshPack : MonoBehaviour {
 		this.text = text;
 		if (tm != null) {
 			tm.text = text;
+		}
 
+		if (tm_cd != null) {
 			for (int i = 0; i < tm_cd.Length; i++) {
 				tm_cd [i].text = text;
 			}

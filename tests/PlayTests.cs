@@ -207,6 +207,16 @@ public class PlayTests : GameTest
 		Land(t);
 		Assert.True(Dead);
 		Assert.Contains(t.GetComponentsInChildren<Transform>(), c => c.name == "poisonEffect(Clone)");
+		// a slow frame: the hop is past 0.9 when it reaches the poison
+		Play();
+		Hop();
+		TapNext(true);
+		var errors = new StringWriter();
+		var o = Console.Error;
+		Console.SetError(errors);
+		try { Host.Frame(0.5f); Host.Frame(0.5f); } finally { Console.SetError(o); }
+		Assert.True(Dead);
+		Assert.Equal("", errors.ToString());
 	}
 
 	[Fact]

@@ -63,7 +63,7 @@ public class SoundTests : GameTest
 		Assert.DoesNotContain(sm.m_audioList, a => a.isPlaying);
 		Assert.Null(SoundManager.PlaySoundLoop("no_such_sound"));
 		SoundManager.PlaySound("no_such_sound");
-		Assert.Equal(3, sm.m_audioList.Count);
+		Assert.Single(sm.m_audioList);
 	}
 
 	[Fact]
@@ -74,12 +74,12 @@ public class SoundTests : GameTest
 		SoundManager.StopAll();
 		SoundManager.PlaySound("coin");
 		SoundManager.PlaySound("coin");
-		Assert.Equal(3, sm.m_audioList.Count);
+		Assert.Equal(2, sm.m_audioList.Count);
 		Frames(10);
 		SoundManager.PlaySound("eat");
-		Assert.Equal(3, sm.m_audioList.Count);
-		Assert.Equal("eat", sm.m_audioList[1].data.name);
-		Assert.Equal("coin", sm.m_audioList[2].data.name);
+		Assert.Equal(2, sm.m_audioList.Count);
+		Assert.Equal("eat", sm.m_audioList[0].data.name);
+		Assert.Equal("coin", sm.m_audioList[1].data.name);
 	}
 
 	[Fact]
@@ -148,6 +148,12 @@ public class SaveTests : GameTest
 		PlayScene.s_playerData.gold.i = 8;
 		PlayScene.LoadData();
 		Assert.Equal(8, PlayScene.s_playerData.gold.i);
+		PlayScene.SaveData();
+		PlayerPrefs.SetString("data2", "broken");
+		PlayScene.s_playerData.gold.i = 9;
+		PlayScene.LoadData();
+		Assert.Equal(8, PlayScene.s_playerData.gold.i);
+		Assert.Equal(0, PlayScene.s_cumulative_score.i);
 		PlayerPrefs.DeleteAll();
 		PlayScene.LoadData();
 		Assert.Equal(0, PlayScene.s_playerData.gold.i);
@@ -316,6 +322,9 @@ public class EffectTests : GameTest
 		var root = Scenes.Obj("root");
 		var prefabs = Scenes.Prefabs();
 		var particle = UnityEngine.Object.Instantiate(Scenes.Particle("particle", prefabs));
+		var idle = Scenes.Particle("idle", prefabs);
+		idle.GetComponent<ParticleSystem>().playOnAwake = false;
+		var held = UnityEngine.Object.Instantiate(idle);
 		var spine = UnityEngine.Object.Instantiate(Scenes.Spine("spine", prefabs));
 		var share = Scenes.Sprite("share", root);
 		share.AddComponent<shareSprite>();
@@ -342,8 +351,10 @@ public class EffectTests : GameTest
 		Assert.Equal("move_L", walk.animationName);
 		Frames(60 + 25);
 		Assert.True(particle);
+		Assert.True(held);
 		Frames(10);
 		Assert.False(particle);
+		Assert.False(held);
 	}
 
 	[Fact]

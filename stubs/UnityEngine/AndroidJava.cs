@@ -1,4 +1,4 @@
-// Stands in for Unity's Android bridge: Java classes and objects resolve to the types of namespace Android, called by reflection.
+// Stands in for Unity's Android bridge: Java classes and objects resolve to the types of namespace Android, called by reflection, and only on Android.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -42,6 +42,7 @@ namespace UnityEngine
 	{
 		public AndroidJavaClass(string className) : base(null)
 		{
+			if (Application.platform != RuntimePlatform.Android) throw new Exception("JNI: no Java VM off Android: " + className);
 			string last = className.Substring(className.LastIndexOf('.') + 1);
 			type = typeof(AndroidJavaClass).Assembly.GetTypes().FirstOrDefault(t => t.Namespace == "Android" && t.Name == last);
 			if (type == null) throw new TypeLoadException("java.lang.ClassNotFoundException: " + className);
