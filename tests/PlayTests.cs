@@ -151,6 +151,7 @@ public class PlayTests : GameTest
 		var t = M.tileList.Values.Where(x => x.index == 0 && x.gold != null).OrderBy(x => Math.Abs(x.line)).First();
 		var coin = t.gold;
 		t.ClearTile();
+		foreach (var x in M.tileList.Values.Where(x => x != t && x.gold != null).ToList()) x.ClearGold();
 		Tap(t);
 		Assert.True(Game.RunUntil(() => t.gold == null, 3));
 		Frames(1);
@@ -233,6 +234,7 @@ public class PlayTests : GameTest
 	public void EnemiesAbove15WalkWrapKillMidHopAndGoBackToThePool()
 	{
 		Play(null, Enemies);
+		M.Setting(10, 0);
 		var es = M.GetComponentsInChildren<MoveEnemy>();
 		Assert.Equal(M.tileList.Values.Count(t => t.transform.position.y > 15), es.Length);
 		var e = es[0].transform;
@@ -404,7 +406,7 @@ public class PlayTests : GameTest
 			var e = Enemy().transform;
 			e.position = P.transform.position;
 			Frames(1);
-			e.position += new Vector3(3, 0, 0);
+			e.position += new Vector3(0, 100, 0);
 			Frames(1);
 		};
 		touch();
