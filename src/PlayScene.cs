@@ -184,11 +184,11 @@ public class PlayScene : MonoBehaviour
         {
             if (lang.Contains("简体"))
             {
-                s_playerData.language.i = 2;
+                s_playerData.language.i = (int)Localizing.LocalType.ch_sp;
             }
             else if (lang.Contains("繁體"))
             {
-                s_playerData.language.i = 3;
+                s_playerData.language.i = (int)Localizing.LocalType.ch_tr;
             }
         }
         else if (Application.systemLanguage == SystemLanguage.French)
@@ -217,7 +217,7 @@ public class PlayScene : MonoBehaviour
         }
         else
         {
-            s_playerData.language.i = 1;
+            s_playerData.language.i = (int)Localizing.LocalType.eng;
         }
         s_cumulative_score = new class_secure_xor();
         s_cumulative_score.i = 0;

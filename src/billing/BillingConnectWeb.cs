@@ -87,23 +87,23 @@ public class BillingConnectWeb
             switch(eRespondState){
                 case E_RespondState.DONE : {
                     log.write("Request Done : " + wwwText);
-                    respondValue.AddField("KEY_RESPOND_TYPE", "VALUE_RESPOND_DONE");
-                    respondValue.AddField("KEY_RESPOND_RESULT", new JSONObject(wwwText));
-                    respondValue.AddField("KEY_RESPOND_SENDDATA", new JSONObject(data));
+                    respondValue.AddField(Respond.KEY_RESPOND_TYPE, Respond.VALUE_RESPOND_DONE);
+                    respondValue.AddField(Respond.KEY_RESPOND_RESULT, new JSONObject(wwwText));
+                    respondValue.AddField(Respond.KEY_RESPOND_SENDDATA, new JSONObject(data));
                     break;
                 }
                 case E_RespondState.ERROR : {
                     log.write("Request Error : " + wwwText);
-                    respondValue.AddField("KEY_RESPOND_TYPE", "VALUE_RESPOND_ERROR");
-                    respondValue.AddField("KEY_RESPOND_RESULT", wwwText);
-                    respondValue.AddField("KEY_RESPOND_SENDDATA", new JSONObject(data));
+                    respondValue.AddField(Respond.KEY_RESPOND_TYPE, Respond.VALUE_RESPOND_ERROR);
+                    respondValue.AddField(Respond.KEY_RESPOND_RESULT, wwwText);
+                    respondValue.AddField(Respond.KEY_RESPOND_SENDDATA, new JSONObject(data));
                     break;
                 }
                 case E_RespondState.TIMEOUT : {
                     log.write("Request TimeOut : " + wwwText);
-                    respondValue.AddField("KEY_RESPOND_TYPE", "VALUE_RESPOND_TIMEOUT");
-                    respondValue.AddField("KEY_RESPOND_RESULT", string.Empty);
-                    respondValue.AddField("KEY_RESPOND_SENDDATA", new JSONObject(data));
+                    respondValue.AddField(Respond.KEY_RESPOND_TYPE, Respond.VALUE_RESPOND_TIMEOUT);
+                    respondValue.AddField(Respond.KEY_RESPOND_RESULT, string.Empty);
+                    respondValue.AddField(Respond.KEY_RESPOND_SENDDATA, new JSONObject(data));
                     break;
                 }
             }

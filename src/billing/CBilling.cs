@@ -153,7 +153,7 @@ namespace billing
 		{
 			// Holds at most ten receipts. This check runs before the duplicate check, so a full
 			// list drops every new receipt without saving.
-			if(listReceipts.Count >= 10)
+			if(listReceipts.Count >= Define.MAXIMUM_SAVE_RECEIPT)
 			{
 				log.write("Maximum receipt :"+listReceipts.Count);
 				return;
@@ -254,21 +254,21 @@ namespace billing
 
 		private void SavePrefs(string receipt)
 		{
-			if(PlayerPrefs.HasKey("BILLING_PLAYER_PREFS_OMITTED_RECEIPT"))
+			if(PlayerPrefs.HasKey(Define.BILLING_PLAYER_PREFS_OMITTED_RECEIPT))
 			{
 				log.write("PlayerPrefs has key");
 			}else{
-				PlayerPrefs.SetString("BILLING_PLAYER_PREFS_OMITTED_RECEIPT",receipt);
+				PlayerPrefs.SetString(Define.BILLING_PLAYER_PREFS_OMITTED_RECEIPT,receipt);
 				log.write("PlayerPrefs saved key");
 			}
 		}
 
 		private string GetOmittedReceipt()
 		{
-			if(PlayerPrefs.HasKey("BILLING_PLAYER_PREFS_OMITTED_RECEIPT"))
+			if(PlayerPrefs.HasKey(Define.BILLING_PLAYER_PREFS_OMITTED_RECEIPT))
 			{
 				log.write("PlayerPrefs load key");
-				return PlayerPrefs.GetString("BILLING_PLAYER_PREFS_OMITTED_RECEIPT");
+				return PlayerPrefs.GetString(Define.BILLING_PLAYER_PREFS_OMITTED_RECEIPT);
 			}else{
 				log.write("PlayerPrefs doesn't have key");
 				return string.Empty;
