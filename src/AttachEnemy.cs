@@ -17,10 +17,10 @@ public class AttachEnemy : MonoBehaviour
 			// A four-lane gap jumps five lanes toward the target, landing one lane past it,
 			// without drawing a trail streak.
 			if (Mathf.Abs (dir) == 4) {
-				float dis = Mathf.Sign ((float)dir) * 5 * Map.lineRange;
+				float dis = Mathf.Sign (dir) * 5 * Map.lineRange;
 				trail.time = 0;
 				transform.Translate (dis, 0, 0);
-				line = p.Target.line + (int)Mathf.Sign ((float)dir);
+				line = p.Target.line + (int)Mathf.Sign (dir);
 			}
 		}
 		lineRender.SetPosition (0, -obj.transform.localPosition);

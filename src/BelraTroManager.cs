@@ -88,12 +88,7 @@ public class BelraTroManager : GameSingleton<BelraTroManager>
 	// 알림등록 - 연결 서버에서 할 수도 있다.
 	public void regiestAlarm(string title, string msg, int milliSecondTime)
 	{
-		bool isRegiest = false;
-		int check = PlayerPrefs.GetInt ("alram", 1);
-		if(check == 1)
-			isRegiest = true;
-
-		if (isRegiest && javaObject != null) {
+		if (PlayerPrefs.GetInt ("alram", 1) == 1 && javaObject != null) {
 			javaObject.CallStatic ("regiestAlarm", title, msg, milliSecondTime);
 		}
 	}
@@ -185,8 +180,7 @@ public class BelraTroManager : GameSingleton<BelraTroManager>
 
 	public ProductInfo GetProductInfo(string pid) {
 		ProductInfo pi;
-		bool res = m_BillingBroker.m_productList.TryGetValue(pid, out pi);
-		if(res)
+		if(m_BillingBroker.m_productList.TryGetValue(pid, out pi))
 			return pi;
 
 		Debug.Log("not Found ProductInfo : " + pid);

@@ -72,12 +72,12 @@ public class SoundManager : GameSingleton<SoundManager> {
 // INSTANCE
 	#region STATIC FUNCTION
 	public static void InitResource(){
-		(instance as SoundManager)._InitResource();
+		instance._InitResource();
 	}
 
 	public static AudioControl PlaySoundLoopFadeIn(string name, float time)
 	{
-		var control = (instance as SoundManager)._GetAudioControl(name);
+		var control = instance._GetAudioControl(name);
 		if(control == null)
 			return null;
 		control.audioSource.loop = true;
@@ -87,7 +87,7 @@ public class SoundManager : GameSingleton<SoundManager> {
 
 	public static AudioControl PlaySoundLoop(string name)
 	{
-		var control = (instance as SoundManager)._GetAudioControl(name);
+		var control = instance._GetAudioControl(name);
 		if(control == null)
 			return null;
 		control.audioSource.loop = true;
@@ -96,15 +96,15 @@ public class SoundManager : GameSingleton<SoundManager> {
 	}
 
 	public static void PlaySound(string name){
-		(instance as SoundManager)._Play(name);
+		instance._Play(name);
 	}
 	
 	public static void StopAll(){
-		(instance as SoundManager)._StopAll();
+		instance._StopAll();
 	}
 
 	public static void StopFromName(string name){
-		(instance as SoundManager)._StopFromName(name);
+		instance._StopFromName(name);
 	}
 
 	/// <summary>

@@ -17,8 +17,7 @@ public class axis : MonoBehaviour {
 
 		// Places tr at range units from this object's position, turned rot degrees about Z; rot 90
 		// with range 0.5 gives an offset of (-0.5, 0, 0).
-		Vector3 result = pos + (Quaternion.Euler(0f,0f,rot) *loc);
-		tr.localPosition = pos = result;
+		tr.localPosition = pos + (Quaternion.Euler(0f,0f,rot) *loc);
 
 
 

@@ -178,10 +178,9 @@ public class player : MonoBehaviour {
 		follow.stop = false;
 
 		Target = target;
-		Vector3 targetTarget = Target.transform.position;
 
 		beginPos = transform.position;
-		targetPos = targetTarget;
+		targetPos = Target.transform.position;
 
 		// The distance is clamped to 3..20 so the move speed 5/distance below stays between 0.25
 		// and 1. For example, distance 10 gives speed 0.5.
@@ -302,7 +301,7 @@ public class player : MonoBehaviour {
 			if( !start || score >= until ) {
 
 			GetTouch(delegate (Vector2 touchPos) {
-					Vector2 pos = (Vector2)Camera.main.ScreenToWorldPoint((Vector3)touchPos);
+					Vector2 pos = Camera.main.ScreenToWorldPoint(touchPos);
 
 					Ray2D mRay = new Ray2D(pos, Vector2.zero);
 					float mDistance = 100f;
@@ -348,8 +347,7 @@ public class player : MonoBehaviour {
 		
 		if( Target != null ) {
 		
-			Vector3 targetPosition = Target.transform.position;
-			targetPos = targetPosition;
+			targetPos = Target.transform.position;
 			
 			// A landing triggers the tile's effect once rate passes 0.8. A poisoned tile kills the
 			// player.
@@ -457,7 +455,7 @@ public class player : MonoBehaviour {
 		}
 
 		// The score is the highest whole-number y reached and never goes down.
-		score = (int)Mathf.Max( score, (int)position.y );
+		score = Mathf.Max( score, (int)position.y );
 
 		if( score > maxscore_now ) {
 
