@@ -152,7 +152,7 @@ public class Network : GameSingleton<Network>
 {
 	#region 인스톨 메소드
 	private const float DefaultWaitingTime = 120f; //패킷 타임아웃 설정
-	private int servetCount = 0;
+	private int requestCount = 0;
 	private string game_server_url = "https://gameserver.example/";
 
 	public void SetGameServerURL(string url)
@@ -160,14 +160,14 @@ public class Network : GameSingleton<Network>
 		this.game_server_url = url;
 	}
 
-	IEnumerator ClinetToServerProtocol(string Url, ProtocolBase protocol)
+	IEnumerator ClientToServerProtocol(string Url, ProtocolBase protocol)
 	{
 		byte[] sendData	= System.Text.Encoding.UTF8.GetBytes(protocol.SendDataString());
 
 		Hashtable Hash = new Hashtable();
 		Hash.Add("Content-Type", "application/json");
 		Hash.Add("Content-Length", sendData.Length);
-		servetCount++;
+		requestCount++;
 		Url +=protocol.addUrl ();
 		
 		using (WWW www = new WWW(Url, sendData, Hash))
@@ -191,7 +191,7 @@ public class Network : GameSingleton<Network>
 				yield return null;
 			}
 			// This is reset after either completion or timeout, which lets the next send through.
-			servetCount = 0;
+			requestCount = 0;
 			try
 			{
 				if( www.error != null )
@@ -204,7 +204,7 @@ public class Network : GameSingleton<Network>
 					JSONObject jsonObj = new JSONObject(www.text);
 					if(jsonObj != null)
 					{
-						protocol.ReciveData( jsonObj );
+						protocol.ReceiveData( jsonObj );
 					}
 				}
 			} catch(Exception e) {
@@ -226,8 +226,8 @@ public class Network : GameSingleton<Network>
 	protected void _SendProtocol(ProtocolBase protocol)
 	{
 		// While a request is in flight, further protocols are dropped rather than queued.
-		if(servetCount != 0)return;
-		StartCoroutine(ClinetToServerProtocol(this.game_server_url, protocol));
+		if(requestCount != 0)return;
+		StartCoroutine(ClientToServerProtocol(this.game_server_url, protocol));
 	}
 	#endregion
 }

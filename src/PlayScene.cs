@@ -318,20 +318,20 @@ public class PlayScene : MonoBehaviour
 
         byte[] textToEncryptBytes = Encoding.UTF8.GetBytes(textToEncrypt);
         int paddingCount = (textToEncryptBytes.Length / 16) * 16 + 16;
-        byte[] textToEncryppadddingtBytes = new byte[paddingCount];
+        byte[] textToEncryptPaddedBytes = new byte[paddingCount];
         for (int i = 0; i < paddingCount; ++i)
         {
             if (i < textToEncryptBytes.Length)
             {
-                textToEncryppadddingtBytes[i] = textToEncryptBytes[i];
+                textToEncryptPaddedBytes[i] = textToEncryptBytes[i];
             }
             else
             {
-                textToEncryppadddingtBytes[i] = (byte)' ';
+                textToEncryptPaddedBytes[i] = (byte)' ';
             }
         }
 
-        byte[] encryptedBytes = encryptor.TransformFinalBlock(textToEncryppadddingtBytes, 0, textToEncryppadddingtBytes.Length);
+        byte[] encryptedBytes = encryptor.TransformFinalBlock(textToEncryptPaddedBytes, 0, textToEncryptPaddedBytes.Length);
 
         return Convert.ToBase64String(encryptedBytes);
     }

@@ -6,7 +6,7 @@ public class Protocol {
 }
 
 public class ProtocolBase {
-	protected string cp = string.Empty;
+	protected string sendData = string.Empty;
 
 	public virtual string addUrl() 
 	{
@@ -15,15 +15,15 @@ public class ProtocolBase {
 
 	public string SendDataString() 
 	{
-		return cp;
+		return sendData;
 	}
 
 	public void SettingSendData(JSONObject dataJson) 
 	{
-		cp = dataJson.ToString ();
+		sendData = dataJson.ToString ();
 	}
 
-	public virtual void ReciveData(JSONObject obj) 
+	public virtual void ReceiveData(JSONObject obj) 
 	{
 	}
 }
@@ -50,7 +50,7 @@ public class Protocol_Payment : ProtocolBase {
 		return "payment";
 	}
 
-	public override void ReciveData(JSONObject obj)
+	public override void ReceiveData(JSONObject obj)
 	{
 		if (m_listener != null) {
 			m_listener (this, obj.GetField ("result").b);
@@ -77,7 +77,7 @@ public class Protocol_Promotion : ProtocolBase {
 		return "promotion";
 	}
 
-	public override void ReciveData(JSONObject obj)
+	public override void ReceiveData(JSONObject obj)
 	{
 		if (obj.GetField ("result").b == true) {
 			if (m_listener != null) {

@@ -273,12 +273,12 @@ public class SoundManager : GameSingleton<SoundManager> {
 	/// <summary>
 	/// 이벤트 페이드인
 	/// </summary>
-	public class AudioEventFaceIn : AudioEvent{
+	public class AudioEventFadeIn : AudioEvent{
 		private AudioControl 	m_Control;
 		private float 			m_Time;
 		private float 			m_Elapsed;
 		
-		public AudioEventFaceIn(AudioControl control, float time){
+		public AudioEventFadeIn(AudioControl control, float time){
 			m_Control = control;
 			m_Control.volume = 0.0f;
 			m_Time = time;
@@ -302,12 +302,12 @@ public class SoundManager : GameSingleton<SoundManager> {
 	/// <summary>
 	/// 이벤트 페이드 아웃
 	/// </summary>
-	public class AudioEventFaceOut : AudioEvent{
+	public class AudioEventFadeOut : AudioEvent{
 		private AudioControl 	m_Control;
 		private float 			m_Time;
 		private float 			m_Elapsed;
 		
-		public AudioEventFaceOut(AudioControl control, float time){
+		public AudioEventFadeOut(AudioControl control, float time){
 			m_Control = control;
 			m_Time = time;
 			m_Elapsed = time;
@@ -437,12 +437,12 @@ public class SoundManager : GameSingleton<SoundManager> {
 		}
 
 		public virtual void FadeIn(float time){
-			m_Event = new AudioEventFaceIn(this, time);
+			m_Event = new AudioEventFadeIn(this, time);
 			Play();
 		}
 
 		public virtual void FadeOut(float time){
-			m_Event = new AudioEventFaceOut(this, time);
+			m_Event = new AudioEventFadeOut(this, time);
 		}
 
 		public override bool isManaged {get {return false;}}

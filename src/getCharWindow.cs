@@ -36,10 +36,10 @@ public class getCharWindow : MonoBehaviour {
 
 	public void GetSkin() {
 
-		int a;
+		int charIdx;
 		// Random.Range with ints excludes the max, so index 0 is never drawn here; this is the
 		// fallback when the lotto filter below finds nothing.
-		a = Random.Range(1, skin.list.Count);
+		charIdx = Random.Range(1, skin.list.Count);
 
 		// Only while the player owns fewer than 3 characters is the draw limited to skins whose
 		// m_lottoType is non-zero.
@@ -48,29 +48,29 @@ public class getCharWindow : MonoBehaviour {
 			// Null entries in skin.list are skipped rather than dereferenced.
 			for( int i=0; i<skin.list.Count; ++i ){
 				if(skin.list[i]){
-					SkinState m_skin_state = skin.list[i].GetComponent<SkinState>();
-					if(m_skin_state.m_lottoType != 0){
+					SkinState skinState = skin.list[i].GetComponent<SkinState>();
+					if(skinState.m_lottoType != 0){
 						lotto.Add(i);
 					}
 				}
 			}
 			if(lotto.Count>0){
-				int b=Random.Range(0, lotto.Count);
-				a = lotto[b];
+				int pick=Random.Range(0, lotto.Count);
+				charIdx = lotto[pick];
 			}
 		}
 		// The new index is recorded before skinType and skinIndex are saved, so the ownership
 		// check in player.Start accepts it.
-		PlayScene.s_playerData.AddHaveCharList( a );
-		cha_name.text = GameSingleton<Localizing>.instance.GetText( skin.list[ a ].name );
+		PlayScene.s_playerData.AddHaveCharList( charIdx );
+		cha_name.text = GameSingleton<Localizing>.instance.GetText( skin.list[ charIdx ].name );
 
 		skin.gameObject.SetActive( true );
 
-		skin.SetChar( a );
+		skin.SetChar( charIdx );
 		// skinType 2 marks the selected skin as a won character; the value is saved along with the
 		// index.
 		PlayScene.s_playerData.skinType.i = 2;
-		PlayScene.s_playerData.skinIndex.i = a;
+		PlayScene.s_playerData.skinIndex.i = charIdx;
 		PlayScene.s_playerData.gold.i -= 100;
 		PlayScene.SaveData();
 

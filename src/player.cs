@@ -143,26 +143,26 @@ public class player : MonoBehaviour {
 			PlayScene.SaveData();
 		}
 
-		string char_ = m_skin.GetCharName();
+		string charName = m_skin.GetCharName();
 
-		if( char_ == "base" ) {
+		if( charName == "base" ) {
 		
 			name_down.SetText( GameSingleton<Localizing>.instance.GetText("title_down") );
 
 		} else {
 
-			string temp = GameSingleton<Localizing>.instance.GetText( m_skin.GetCharName() );
+			string nameText = GameSingleton<Localizing>.instance.GetText( m_skin.GetCharName() );
 
 			if(GameSingleton<Localizing>.instance.LanguageType() == Localizing.LocalType.kr){
 				// In Korean, the suffix depends on the last syllable; (code - 16) % 28 == 0 checks
 				// for a syllable with no final consonant. It throws if the localized text is
 				// empty.
-				char c_temp = temp[temp.Length-1];
-				if((c_temp-16) % 28 ==0) temp += "여";
-				else temp += "이여";
+				char lastChar = nameText[nameText.Length-1];
+				if((lastChar-16) % 28 ==0) nameText += "여";
+				else nameText += "이여";
 			}
 
-			name_down.SetText( temp );
+			name_down.SetText( nameText );
 
 
 		}

@@ -20,8 +20,8 @@ public class shareImage : MonoBehaviour {
 	void Update () {
 
 		// The scale shrinks as rate goes toward 1, floored at 0.01 so it never reaches zero.
-		float scare = Mathf.Max(1f - rate, 0.01f);
-		transform.localScale = new Vector3( scare, scare, scare );
+		float scale = Mathf.Max(1f - rate, 0.01f);
+		transform.localScale = new Vector3( scale, scale, scale );
 
 		if( target != null ) {
 

@@ -2,13 +2,13 @@ using UnityEngine;
 
 public class tk2dTextMeshPack : MonoBehaviour {
 	tk2dTextMesh tm;
-	tk2dTextMesh[] tm_cd;
+	tk2dTextMesh[] tm_children;
 	public string text = string.Empty;
 
 	public void Awake()
 	{ 
 		tm = GetComponent<tk2dTextMesh>();
-		tm_cd = GetComponentsInChildren<tk2dTextMesh>(true);
+		tm_children = GetComponentsInChildren<tk2dTextMesh>(true);
 	}
 
 	// Use this for initialization
@@ -22,9 +22,9 @@ public class tk2dTextMeshPack : MonoBehaviour {
 			tm.text = text;
 		}
 
-		if (tm_cd != null) {
-			for (int i = 0; i < tm_cd.Length; i++) {
-				tm_cd [i].text = text;
+		if (tm_children != null) {
+			for (int i = 0; i < tm_children.Length; i++) {
+				tm_children [i].text = text;
 			}
 		}
 	}

@@ -119,10 +119,10 @@ public class BillingTests : GameTest
 	public void IosReceiptKeepsTheFirstOfEachKeyWithinTheFirstBraces()
 	{
 		var p = new BillingIOSParcing();
-		var d = p.Parce("x{\n\t\"signature\" = \"abc\";\n\t\"purchase-info\" = \"ew==\";\n\t\"signature\" = \"zzz\";\n\tbad;\n}\n{\"later\" = \"1\";}");
+		var d = p.Parse("x{\n\t\"signature\" = \"abc\";\n\t\"purchase-info\" = \"ew==\";\n\t\"signature\" = \"zzz\";\n\tbad;\n}\n{\"later\" = \"1\";}");
 		Assert.Equal(new Dictionary<string, string> { { "signature", "abc" }, { "purchase-info", "ew==" } }, d);
 		Assert.Equal("{\"signature\":\"abc\",\"purchase-info\":\"ew==\"}", p.CreateJSONObject(d).ToString());
-		Assert.Equal("1", p.Parce("\"a\" = \"1\";")["a"]);
+		Assert.Equal("1", p.Parse("\"a\" = \"1\";")["a"]);
 	}
 
 	[Fact]

@@ -33,7 +33,7 @@ public class BillingBroker : MonoBehaviour
     private bool m_blProcessing = false;
     public Dictionary<string, ProductInfo> m_productList = new Dictionary<string, ProductInfo>();
 
-	protected string m_strPurchauseReceiverName = "PurchaseResultReceiver";
+	protected string m_strPurchaseReceiverName = "PurchaseResultReceiver";
 	protected string m_strInitializeReceiverName = "InitializeReceiver";
     protected string m_strBundleID = "com.zenberio.testgpgs";
 	

@@ -145,7 +145,7 @@ public class BillingBrokerAOS : BillingBroker
 
         // The signature callback finishes the result. The result is sent to the receiver and then
         // reset for the next purchase.
-        RespondSendMessage(m_strPurchauseReceiverName, m_JsonBillingResult.ToString());
+        RespondSendMessage(m_strPurchaseReceiverName, m_JsonBillingResult.ToString());
 
         m_JsonBillingResult = new JSONObject();
     }

@@ -97,7 +97,7 @@ public class BillingBrokerIOS : BillingBroker
 
         PlayerPrefs.SetString("billing", jsonObj.ToString());
 
-        RespondSendMessage(m_strPurchauseReceiverName, jsonObj.ToString());
+        RespondSendMessage(m_strPurchaseReceiverName, jsonObj.ToString());
 
 		onBillingEnd();
 	}

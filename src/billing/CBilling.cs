@@ -57,7 +57,7 @@ namespace billing
 		/// Receipt 파싱.dic을 참조
 		/// </summary>
 		/// <param name="strTarget">Parsing 대상 문자열 Receipt.</param>
-		public Dictionary<string ,string> Parce(string strTarget)
+		public Dictionary<string ,string> Parse(string strTarget)
 		{
 			// Only the text between the first '{' and the first '}' is parsed. If either brace is
 			// missing or they are out of order, the whole string is kept.
