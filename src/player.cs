@@ -151,7 +151,7 @@ public class player : MonoBehaviour {
 
 		} else {
 
-			string nameText = GameSingleton<Localizing>.instance.GetText( m_skin.GetCharName() );
+			string nameText = GameSingleton<Localizing>.instance.GetText( charName );
 
 			if(GameSingleton<Localizing>.instance.LanguageType() == Localizing.LocalType.kr){
 				// In Korean, the suffix depends on the last syllable; (code - 16) % 28 == 0 checks
